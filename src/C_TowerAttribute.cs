@@ -366,7 +366,7 @@ public class C_TowerAttribute : MonoBehaviour {
                         {
                             Mainframe.NextLevel(TargetParent.WaveNumber);
                             Mainframe.RemoveHolder(TargetParent);
-                            Destroy(Target.transform.parent.gameObject);
+                            Destroy(TargetParent.gameObject);
                         }
 
                     }
