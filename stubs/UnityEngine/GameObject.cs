@@ -25,14 +25,10 @@ namespace UnityEngine
         public int layer { get; set; }
         public Transform transform => ownTransform;
 
-        public bool activeSelf => active;
-
         public bool activeInHierarchy
         {
             get { return active && (ownTransform.parentT == null || ownTransform.parentT.gameObject.activeInHierarchy); }
         }
-
-        public void SetActive(bool value) => active = value;
 
         internal bool IsPrefab
         {
