@@ -17,6 +17,8 @@ public static class Player
         Directory.CreateDirectory(saveFolder);
         Application.persistentDataPath = saveFolder;
         Host.SceneBuilder = Scenes.Build;
+        // The loading picture shows while the next level loads.
+        Host.LevelLoading = level => Host.Print("Loading level " + level + Overlay());
         Host.Start(1, Scenes.LevelCount);
     }
 
@@ -134,6 +136,20 @@ public static class Player
         Frames(1, Finger(0, left - step * steps, Vector2.zero, TouchPhase.Ended), Finger(1, right + step * steps, Vector2.zero, TouchPhase.Ended));
     }
 
+    // The loading, won or game-over picture in front of everything, on a line of its own.
+    static string Overlay()
+    {
+        foreach (UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)))
+        {
+            GUITexture overlay = (GUITexture)found;
+            if (overlay.enabled && overlay.texture != null)
+            {
+                return "\nOverlay: " + overlay.texture.name;
+            }
+        }
+        return "";
+    }
+
     /// <summary>
     /// What the screen shows: every enabled renderer in view, top to bottom, with its text and its
     /// colour when not white, emitting particles, the loading screen and the open keyboard.
@@ -141,7 +157,7 @@ public static class Player
     public static string ScreenText()
     {
         StringBuilder screen = new StringBuilder();
-        screen.AppendFormat(CultureInfo.InvariantCulture, "== level {0}, {1:0.0} s ==\n", Application.loadedLevel, Time.time);
+        screen.AppendFormat(CultureInfo.InvariantCulture, "== level {0}, {1:0.0} s ==", Application.loadedLevel, Time.time);
         Camera camera = Camera.main;
         List<KeyValuePair<Vector3, string>> shown = new List<KeyValuePair<Vector3, string>>();
         foreach (UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType(typeof(Component)))
@@ -178,23 +194,16 @@ public static class Player
             }
             shown.Add(new KeyValuePair<Vector3, string>(point, line));
         }
-        shown.Sort((a, b) => a.Key.y != b.Key.y ? b.Key.y.CompareTo(a.Key.y) : a.Key.x.CompareTo(b.Key.x));
+        shown.Sort((a, b) => a.Key.y != b.Key.y ? b.Key.y.CompareTo(a.Key.y) : a.Key.x != b.Key.x ? a.Key.x.CompareTo(b.Key.x) : string.CompareOrdinal(a.Value, b.Value));
         foreach (KeyValuePair<Vector3, string> entry in shown)
         {
-            screen.Append(entry.Value).Append('\n');
+            screen.Append('\n').Append(entry.Value);
         }
-        foreach (UnityEngine.Object found in UnityEngine.Object.FindObjectsOfType(typeof(GUITexture)))
-        {
-            GUITexture overlay = (GUITexture)found;
-            if (overlay.enabled && overlay.texture != null)
-            {
-                screen.Append("Overlay: ").Append(overlay.texture.name).Append('\n');
-            }
-        }
+        screen.Append(Overlay());
         if (Host.Keyboard != null && !Host.Keyboard.done)
         {
-            screen.Append("Keyboard: ").Append(Host.Keyboard.text).Append(" | ").Append(Host.Keyboard.textPlaceholder).Append('\n');
+            screen.Append("\nKeyboard: ").Append(Host.Keyboard.text).Append(" | ").Append(Host.Keyboard.textPlaceholder);
         }
-        return screen.ToString().TrimEnd('\n');
+        return screen.ToString();
     }
 }

@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         // Builds level n: the host's code creates the level's GameObjects in it.
         public static Action<int> SceneBuilder;
+        // Called with the new level's number just before a level load replaces the scene.
+        public static Action<int> LevelLoading;
         // Where Debug.Log, OpenURL, Vibrate and script exceptions go.
         public static Action<string> Print = Console.WriteLine;
         public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -161,6 +163,7 @@ namespace UnityEngine
 
         internal static void LoadLevel(int level)
         {
+            Host.LevelLoading?.Invoke(level);
             Kept.RemoveWhere(go => go.destroyed);
             foreach (GameObject go in Objects.ToArray())
             {
