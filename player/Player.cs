@@ -120,14 +120,14 @@ public static class Player
         Frames(1, Finger(0, from + by, Vector2.zero, TouchPhase.Ended));
     }
 
-    // Two fingers 100 pixels apart, each moving 5 pixels a frame outward (or inward for a negative
-    // distance), then lifted.
+    // Two fingers at least 100 pixels apart, each moving 5 pixels a frame outward (or inward for a
+    // negative distance), then lifted.
     static void Pinch(Vector2 centre, float distance)
     {
         int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(distance) / 10f));
         Vector2 step = new Vector2(distance / steps / 2, 0);
-        Vector2 left = centre - new Vector2(50, 0);
-        Vector2 right = centre + new Vector2(50, 0);
+        Vector2 left = centre - new Vector2(50 + Mathf.Max(0, -distance / 2), 0);
+        Vector2 right = centre + new Vector2(50 + Mathf.Max(0, -distance / 2), 0);
         Frames(1, Finger(0, left, Vector2.zero, TouchPhase.Began), Finger(1, right, Vector2.zero, TouchPhase.Began));
         for (int i = 1; i <= steps; i++)
         {
@@ -186,7 +186,9 @@ public static class Player
                 {
                     line += " \"" + text.text.TrimEnd('\n').Replace("\n", " | ") + "\"";
                 }
+                // Drawing clamps each channel to 0..1.
                 Color colour = renderer.material.color;
+                colour = new Color(Mathf.Clamp(colour.r, 0, 1), Mathf.Clamp(colour.g, 0, 1), Mathf.Clamp(colour.b, 0, 1), Mathf.Clamp(colour.a, 0, 1));
                 if (colour != Color.white)
                 {
                     line += string.Format(CultureInfo.InvariantCulture, " colour ({0:0.00}, {1:0.00}, {2:0.00}, {3:0.00})", colour.r, colour.g, colour.b, colour.a);

@@ -117,11 +117,7 @@ public class MenuTests
     {
         using (Play play = new Play())
         {
-            play.Wait(1);
-            play.Button("New Game");
-            play.Wait(0.5f);
-            play.Button("Random Map");
-            play.Wait(1);
+            Moves.StartMission(play, "Random Map");
             int level = Application.loadedLevel;
             Assert.InRange(level, 2, 11);
             Assert.EndsWith("\"0\"", Line(play.Screen, "LevelAnzeige"));

@@ -1,0 +1,177 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+using Xunit;
+
+/// <summary>
+/// The rules the mission jobs rest on, in C_Mainframe: wave building, build positions, reload and
+/// sell prices, unlocks on a win and the camera bounds.
+/// </summary>
+public class RuleTests
+{
+    [Fact]
+    public void WaveTimer_WaveKHasFourPlusKThirdUnitsOnlyInfantryBeforeWave5AndEndlessModeCountsOn()
+    {
+        using (Play play = new Play())
+        {
+            Moves.StartMission(play, "Random Map");
+            Dictionary<int, HashSet<C_Unit>> waves = new Dictionary<int, HashSet<C_Unit>>();
+            Moves.Choose(play, "Bauplatz 1", "Tower 1");
+            Moves.Choose(play, "Bauplatz 2", "Tower 1");
+            bool third = false;
+            Assert.True(Moves.WaitFor(play, () =>
+            {
+                foreach (C_Unit unit in Moves.Units("Welle "))
+                {
+                    int wave = int.Parse(unit.name.Split(' ')[1]);
+                    if (!waves.ContainsKey(wave))
+                    {
+                        waves[wave] = new HashSet<C_Unit>();
+                    }
+                    waves[wave].Add(unit);
+                }
+                if (!third && play.Mainframe.Geld >= 50)
+                {
+                    Moves.Choose(play, "Bauplatz 3", "Tower 1");
+                    third = true;
+                }
+                Assert.DoesNotContain("/", Moves.Text("LevelAnzeige"));
+                return Moves.Text("LevelAnzeige") == "8";
+            }, 200));
+            Assert.True(play.Mainframe.Leben > 0);
+            for (int wave = 0; wave < 7; wave++)
+            {
+                Assert.Equal(4 + wave / 3, waves[wave].Count);
+                foreach (C_Unit unit in waves[wave])
+                {
+                    Assert.True(wave >= 5 || unit.Unittype == "Infantry", unit.name + " in wave " + wave);
+                }
+            }
+        }
+    }
+
+    [Fact]
+    public void CreateTower_BuildsOnEachOfTheTilesThreePositionsMostOftenTheFirstAndNowhereElse()
+    {
+        using (Play play = new Play())
+        {
+            Moves.StartMission(play, "Mission 1");
+            int[] used = new int[3];
+            for (int build = 0; build < 300; build++)
+            {
+                if (play.Mainframe.Geld < 50)
+                {
+                    play.Run("key escape");
+                    play.Button("Restart");
+                    play.Wait(1);
+                }
+                Moves.Choose(play, "Bauplatz 1", "Tower 1");
+                C_TowerSpace tile = GameObject.Find("Bauplatz 1").GetComponent<C_TowerSpace>();
+                Vector3 at = tile.UsedByTower.transform.position;
+                int index = Array.FindIndex(tile.PossiblePositions, position => Vector3.Distance(position.position, at) < 0.001f);
+                Assert.True(index >= 0, "a tower was built at " + at);
+                used[index]++;
+                Moves.Choose(play, "Bauplatz 1", "Sell");
+            }
+            // The roll clusters at 0: 150, 40 and 66 in 256 (about 176, 47 and 77 of 300).
+            Assert.DoesNotContain(0, used);
+            Assert.True(used[0] > used[1] && used[0] > used[2], string.Join(", ", used));
+        }
+    }
+
+    [Fact]
+    public void Reload_IsRefusedWithoutTheMoneyAndCostsFifteenForTheFlak()
+    {
+        using (Play play = new Play())
+        {
+            Moves.StartMission(play, "Mission 1");
+            Moves.Choose(play, "Bauplatz 5", "Tower 3");
+            Assert.Equal(10, play.Mainframe.Geld);
+            // 10 $ would pay the 5 of other towers.
+            Moves.Choose(play, "Bauplatz 5", "Reload");
+            Assert.Equal(10, play.Mainframe.Geld);
+            Assert.Empty(Moves.Units("Versorger"));
+            Color red = GameObject.Find("GeldAnzeige").renderer.material.color;
+            Assert.InRange(red.r, 0.34f, 0.4f);
+            Assert.InRange(red.g, 0f, 0.05f);
+
+            Moves.Choose(play, "Bauplatz 5", "Sell");
+            Moves.Choose(play, "Bauplatz 1", "Tower 1");
+            Assert.True(Moves.WaitFor(play, () => play.Mainframe.Geld >= 105, 120));
+            Moves.Choose(play, "Bauplatz 5", "Tower 3");
+            int spendable = Moves.Spendable(play);
+            Moves.Choose(play, "Bauplatz 5", "Reload");
+            Assert.Equal(spendable - 15, Moves.Spendable(play));
+            Assert.True(GameObject.Find("Versorger schwer(Clone)") != null);
+        }
+    }
+
+    [Fact]
+    public void SellTower_PaysHalfThePriceRoundedDown()
+    {
+        using (Play play = new Play())
+        {
+            Moves.StartMission(play, "Mission 1");
+            Moves.Choose(play, "Bauplatz 2", "Tower 2");
+            Assert.Equal(25, play.Mainframe.Geld);
+            // The tower itself is tapped this time, not its tile.
+            Moves.Choose(play, "Pak-Stellung(Clone)", "Sell");
+            Assert.Equal(25 + 37, play.Mainframe.Geld);
+            Assert.False(GameObject.Find("Bauplatz 2").GetComponent<C_TowerSpace>().IsTileUsed());
+        }
+    }
+
+    [Fact]
+    public void NextLevel_AWinUnlocksTheNextMissionAndOneMoreUpgradeOfTheMissionsStage()
+    {
+        bool[] levels = new bool[10];
+        levels[0] = true;
+        levels[1] = true;
+        using (Play play = new Play(folder => Moves.SaveSetup(folder, levels, new bool[] { true, false, false }, new bool[3], new bool[3])))
+        {
+            // Mission 3 raises stage 1 towards three unlocked, but by one a win.
+            Moves.StartMission(play, "Mission 3");
+            Moves.Win(play);
+            SetupContainer setup = Moves.LoadSetup(play);
+            Assert.Equal(new bool[] { true, true, true, false, false, false, false, false, false, false }, setup.LevelFreigaben);
+            Assert.True(setup.Stage1Upgrade[0]);
+            Assert.Equal(2, Moves.Count(setup.Stage1Upgrade));
+            Assert.Equal(0, Moves.Count(setup.Stage2Upgrade) + Moves.Count(setup.Stage3Upgrade));
+            play.Run("type Eva");
+
+            // Mission 4, now unlocked, starts stage 2.
+            Moves.StartMission(play, "Mission 4");
+            Assert.Equal(5, Application.loadedLevel);
+            Moves.Win(play);
+            setup = Moves.LoadSetup(play);
+            Assert.Equal(new bool[] { true, true, true, true, false, false, false, false, false, false }, setup.LevelFreigaben);
+            Assert.Equal(2, Moves.Count(setup.Stage1Upgrade));
+            Assert.Equal(1, Moves.Count(setup.Stage2Upgrade));
+            Assert.Equal(0, Moves.Count(setup.Stage3Upgrade));
+        }
+    }
+
+    [Fact]
+    public void ReCheckCameraPosition_LongDragsStopWithTheScreenCornersAtTheLevelBounds()
+    {
+        using (Play play = new Play())
+        {
+            Moves.StartMission(play, "Mission 1");
+            // Grenze Min and Max: x -60..60, z -40..40.
+            string[] drags = { "2000 0", "-4000 0", "0 2000", "0 -4000" };
+            float[] reached = new float[4];
+            for (int i = 0; i < drags.Length; i++)
+            {
+                play.Run("drag 427 240 " + drags[i]);
+                Vector3 min = Camera.main.ScreenToWorldPoint(new Vector3(0, 0, 40));
+                Vector3 max = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, 40));
+                Assert.InRange(min.x, -60.001f, 60.001f);
+                Assert.InRange(max.x, -60.001f, 60.001f);
+                Assert.InRange(min.z, -40.001f, 40.001f);
+                Assert.InRange(max.z, -40.001f, 40.001f);
+                reached[i] = new float[] { min.x, max.x, min.z, max.z }[i];
+            }
+            Assert.Equal(new float[] { -60, 60, -40, 40 }, Array.ConvertAll(reached, edge => (float)Math.Round(edge, 2)));
+        }
+    }
+}
