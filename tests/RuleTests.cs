@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using Xunit;
 
 /// <summary>
-/// The rules the mission jobs rest on, in C_Mainframe: wave building, build positions, reload and
-/// sell prices, unlocks on a win and the camera bounds.
+/// The rules the mission jobs rest on: wave building, build positions, reload and sell prices,
+/// unlocks on a win and the camera bounds in C_Mainframe; the choice of target in the towers.
 /// </summary>
 public class RuleTests
 {
@@ -173,5 +173,47 @@ public class RuleTests
             }
             Assert.Equal(new float[] { -60, 60, -40, 40 }, Array.ConvertAll(reached, edge => (float)Math.Round(edge, 2)));
         }
+    }
+
+    [Fact]
+    public void TowerTargets_PreferBestAgainstAndNeverWhatTheTowerCannotDamage()
+    {
+        using (Play play = new Play())
+        {
+            Moves.StartMission(play, "Mission 1");
+            // Bauplatz 5 is out of the routes' reach: only the units placed here come into range.
+            Moves.Choose(play, "Bauplatz 5", "Tower 1");
+            C_TowerAttribute tower = GameObject.Find("MG-Stellung(Clone)").GetComponent<C_TowerAttribute>();
+            C_WaveHolder wave = new GameObject("feindliche Welle 99").AddComponent<C_WaveHolder>();
+            C_Mainframe mainframe = play.Mainframe;
+
+            C_Unit plane = Place(wave, mainframe.UnitTypeAir[0], tower, 6);
+            play.Wait(0.5f);
+            Assert.True(tower.Target == null);
+            Assert.Equal(40, plane.GetHitpoints());
+
+            C_Unit lightTank = Place(wave, mainframe.UnitTypeLightTank[0], tower, 7);
+            play.Wait(0.1f);
+            Assert.Equal(lightTank.gameObject, tower.Target);
+            C_Unit infantry = Place(wave, mainframe.UnitTypeInfantry[0], tower, 8);
+            play.Wait(0.1f);
+            Assert.Equal(infantry.gameObject, tower.Target);
+            // The infantry's bar is drawn at 0.4 size and shrinks with its hitpoints.
+            Assert.True(Moves.WaitFor(play, () => infantry.GetHitpoints() < 30, 2, 1 / 30f));
+            Transform lifebar = infantry.GetComponent<SkinnedMeshRenderer>().bones[0];
+            Assert.Equal(infantry.GetHitpoints() / 30 * 0.4f, lifebar.localScale.x, 3);
+        }
+    }
+
+    // A unit of the prefab's kind standing still in the tower's range, in a wave of its own.
+    static C_Unit Place(C_WaveHolder wave, GameObject prefab, C_TowerAttribute tower, float distance)
+    {
+        GameObject unit = (GameObject)UnityEngine.Object.Instantiate(prefab, tower.transform.position + new Vector3(distance, 0, 0), Quaternion.identity);
+        unit.transform.parent = wave.transform;
+        wave.WaveData.Add(unit.GetComponent<WaypointFollower>());
+        C_Unit attributes = unit.GetComponent<C_Unit>();
+        attributes.Initialize();
+        attributes.AddHitpoints(0);
+        return attributes;
     }
 }
