@@ -43,7 +43,7 @@ public class C_Unit : MonoBehaviour
     }
     /// <summary>
     /// The base is reset to the new total, so the life bar reads full. 100 + 50 gives a base of
-    /// 150. This is the only place fBaseHitpoints is set, so the bar's ratio depends on it.
+    /// 150. Initialize sets the base first, for units that get no hitpoints added.
     /// </summary>
     public void AddHitpoints (float AddValue)
     {
@@ -101,6 +101,7 @@ public class C_Unit : MonoBehaviour
     {
         
         UnitItself = gameObject.GetComponent<C_Unit>();
+        fBaseHitpoints = fHitpoints;
         UnitFollower = gameObject.GetComponent<WaypointFollower>();
         UnitItself.SetUnitSpeed();
         Mainframe = GameObject.Find("Mainframe").GetComponent<C_Mainframe>();

@@ -23,7 +23,8 @@ public class WaypointFollower : MonoBehaviour
 
     /// <summary>
     /// Takes a copy of the route as it is now, since the support router's end node is cleared
-    /// right after. A unit with a SupportTarget at this point is a support carrier.
+    /// right after. A unit with a SupportTarget at this point is a support carrier. Without a route
+    /// the unit stays where it is.
     /// </summary>
     public void Initialize()
     {
@@ -36,7 +37,7 @@ public class WaypointFollower : MonoBehaviour
             Welle = transform.parent.GetComponent<C_WaveHolder>();
         }
         Mainframe = GameObject.Find("Mainframe").GetComponent<C_Mainframe>();
-        Initialized = true;
+        Initialized = Wegpunkte.Count > 0;
     }
 
     /// <summary>

@@ -126,9 +126,13 @@ public class WaypointMaster : MonoBehaviour {
 					} else {
 						
 						// The same object was hit again, so try its next child marker, falling
-						// back to the object's own position once the children run out.
+						// back to the object's own position once the children run out, and
+						// giving up once that position was tried as well.
 						ChildrenTransformsIndex++;
 						
+						if(ChildrenTransformsIndex > ChildrenTransforms.Length){
+							break;
+						}
 						if(ChildrenTransformsIndex > ChildrenTransforms.Length - 1){
 							w = ParentHit.transform.position;
 							ChildrenTransforms = ParentHit.transform.GetComponentsInChildren<Transform>(); 
@@ -176,9 +180,11 @@ public class WaypointMaster : MonoBehaviour {
 				
 			
 		findPath(startNode.transform.position, endNode.transform.position);
-		// Needs at least two path points; only the yaw is kept below so the unit stays upright.
+		// Without a route the path stays empty; only the yaw is kept below so the unit stays upright.
+		if(pathList.Count > 1){
 		startNode.transform.LookAt(pathList[1]);
 		startNode.transform.localEulerAngles = new Vector3(0,startNode.transform.localEulerAngles.y,0);
+		}
 		
 	}
 		
@@ -241,7 +247,7 @@ public class WaypointMaster : MonoBehaviour {
 			float x = openList[0].totalCost;
 			int returned = 0;
 			
-			for(int i = 0; i < openList.Count - 1; i++){
+			for(int i = 0; i < openList.Count; i++){
 				if(openList[i].totalCost<x){
 					x = openList[i].totalCost;
 					returned = i;

@@ -5,7 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The rules the mission jobs rest on: wave building, build positions, reload and sell prices,
-/// unlocks on a win and the camera bounds in C_Mainframe; the choice of target in the towers.
+/// unlocks on a win and the camera bounds in C_Mainframe; the choice of target in the towers; the
+/// route search in WaypointMaster.
 /// </summary>
 public class RuleTests
 {
@@ -212,8 +213,75 @@ public class RuleTests
         unit.transform.parent = wave.transform;
         wave.WaveData.Add(unit.GetComponent<WaypointFollower>());
         C_Unit attributes = unit.GetComponent<C_Unit>();
+        // Initialized without AddHitpoints, as a support carrier is.
         attributes.Initialize();
-        attributes.AddHitpoints(0);
         return attributes;
+    }
+
+    [Fact]
+    public void WaypointMaster_TakesTheShortestWayRoundAndLeavesAnEndItCannotReachWithoutARoute()
+    {
+        using (Play play = new Play())
+        {
+            // A post near the start and a wall before the end: the way over both is shorter than
+            // the one under them, which the search first finds through (7, -26).
+            Obstacle(new Vector3(12, 0, 1), new Vector3(2, 2, 15));
+            Obstacle(new Vector3(79, 0, -5), new Vector3(10, 2, 24));
+            foreach (Vector3 marker in new Vector3[] { new Vector3(7, 0, -26), new Vector3(78, 0, 17), new Vector3(5, 0, 7), new Vector3(43, 0, 22) })
+            {
+                GameObject waypoint = new GameObject("Umweg");
+                waypoint.transform.position = marker;
+                waypoint.tag = "Umweg";
+            }
+            WaypointMaster ground = Router("Umweg", Vector3.zero);
+            ground.Initialize();
+            Assert.Equal(new Vector3[] { Vector3.zero, new Vector3(5, 0, 7), new Vector3(43, 0, 22), new Vector3(78, 0, 17), new Vector3(100, 0, 0) }, ground.pathList);
+
+            // A support route to behind a wall whose markers stand in its shadow, and whose
+            // collider lies beside the wall's own position.
+            GameObject wall = Obstacle(new Vector3(40, 0, 100), new Vector3(4, 4, 40));
+            wall.GetComponent<BoxCollider>().center = new Vector3(10, 0, 0);
+            foreach (float z in new float[] { 85, 115 })
+            {
+                GameObject marker = new GameObject("Versorgungsweg");
+                marker.transform.position = new Vector3(45, 0, z);
+                marker.transform.parent = wall.transform;
+                marker.tag = "Support";
+            }
+            WaypointMaster support = Router("Support", new Vector3(0, 0, 100));
+            Assert.True(System.Threading.Tasks.Task.Run(support.Initialize).Wait(TimeSpan.FromSeconds(10)), "the route search does not end");
+            Assert.Empty(support.pathList);
+            Assert.Contains("---------- resolved path is null for Support ----------", play.Printed);
+            // A unit given no route stays where it is.
+            GameObject carrier = new GameObject("Versorger");
+            WaypointFollower follower = carrier.AddComponent<WaypointFollower>();
+            carrier.AddComponent<C_Unit>().Initialize();
+            follower.thePath = support.gameObject;
+            follower.Initialize();
+            follower.Move();
+            Assert.Equal(Vector3.zero, carrier.transform.position);
+        }
+    }
+
+    static GameObject Obstacle(Vector3 position, Vector3 size)
+    {
+        GameObject obstacle = new GameObject("Hindernis");
+        obstacle.transform.position = position;
+        obstacle.layer = 20;
+        obstacle.AddComponent<BoxCollider>().size = size;
+        return obstacle;
+    }
+
+    // A route from start to 100 further along x around the obstacles of layer 20.
+    static WaypointMaster Router(string tag, Vector3 start)
+    {
+        WaypointMaster router = new GameObject("Route").AddComponent<WaypointMaster>();
+        router.WaypointSystemTag = tag;
+        router.LayerToIgnore = 1 << 20;
+        router.startNode = new GameObject("Start");
+        router.startNode.transform.position = start;
+        router.endNode = new GameObject("Ziel");
+        router.endNode.transform.position = start + new Vector3(100, 0, 0);
+        return router;
     }
 }
