@@ -1652,12 +1652,12 @@ public class C_Mainframe : MonoBehaviour
                 // re-rolls.
                 if (WaveCounter % 5 == 0 && WaveCounter != 0 && MaxUnitType < 4)
                 {
-                    MaxUnitType = MaxUnitType + 1; ;
+                    MaxUnitType = MaxUnitType + 1;
                 }
                 // The variant range rises at waves 19 and 38 and is capped at 2.
                 if (WaveCounter % 19 == 0 && RandomRange < 2 && WaveCounter != 0)
                 {
-                    RandomRange = RandomRange + 1; ;
+                    RandomRange = RandomRange + 1;
                 }
                 // This copy only shrinks while the wave is built: once an array forces it down,
                 // later units of the same wave keep the lower cap.

@@ -82,7 +82,7 @@ public class C_MeshButton
             // Reserves the top 10 percent, splits the rest into ButtonsPerRow slots and centres
             // the button in its slot. With a height of 1000, 3 slots and position 1: 150 + 300 +
             // 100 = 550 from the base. This is integer division, so a Divisor of 0 throws here.
-            RealButtonPosition.y = BaseYPosition + ((RealScreenHeight / ButtonsPerRow * 0.5f) + (RealScreenHeight / ButtonsPerRow) * ButtonPositionInRow + FreeSpace) * DirectionMultiplikatorY; ;
+            RealButtonPosition.y = BaseYPosition + ((RealScreenHeight / ButtonsPerRow * 0.5f) + (RealScreenHeight / ButtonsPerRow) * ButtonPositionInRow + FreeSpace) * DirectionMultiplikatorY;
         }
         else
         {

@@ -47,7 +47,7 @@ public class C_ScoreEintrag : IComparable
     }
     public static IComparer sortPointsAscending()
     {
-        return (IComparer)new sortPointsAscendingHelper();
+        return new sortPointsAscendingHelper();
     }
 
     /// <summary>
@@ -69,7 +69,7 @@ public class C_ScoreEintrag : IComparable
     }
     public static IComparer sortPointsDescending()
     {
-        return (IComparer)new sortPointsDescendingHelper();
+        return new sortPointsDescendingHelper();
     }
 
     #endregion

@@ -316,14 +316,14 @@ public class C_TowerAttribute : MonoBehaviour {
                         if (Ammo / BaseAmmo <= 0.1f && !Empty)
                         {
                             AmmoParticles.transform.localPosition = new Vector3(0, 0, 0);
-                            AmmoParticles.GetComponent<ParticleAnimator>().colorAnimation = (Color[])Mainframe.ColorsSmokeEmpty;
+                            AmmoParticles.GetComponent<ParticleAnimator>().colorAnimation = Mainframe.ColorsSmokeEmpty;
                             AmmoParticles.particleEmitter.emit = true;
                             Empty = true;
                         }
                         else if (Ammo / BaseAmmo <= 0.5f && !Half)
                         {
                             AmmoParticles.transform.localPosition = new Vector3(0, 0, 0);
-                            AmmoParticles.GetComponent<ParticleAnimator>().colorAnimation = (Color[])Mainframe.ColorsSmokeHalf;
+                            AmmoParticles.GetComponent<ParticleAnimator>().colorAnimation = Mainframe.ColorsSmokeHalf;
                             NextAmmoParticle = Time.time + AmmoParticleTime;
                             AmmoParticles.particleEmitter.emit = true;
                             Half = true;
