@@ -21,7 +21,7 @@ public class BackgroundAnpassung : MonoBehaviour {
 	private void Anpassung() {
 		// Resets to the parent's origin before moving, so the offset is applied once from a known
 		// start rather than added onto the previous position.
-		transform.localPosition = new Vector3(0.0F, 0.0F, 0.0F);
+		transform.localPosition = Vector3.zero;
 		// Moves along the camera's forward axis to 5.5 units short of the far clip plane, so the
 		// plane stays visible and behind everything else.
 		transform.Translate(0, 0, (SelectedCamera.farClipPlane - 5.5f), SelectedCamera.transform);

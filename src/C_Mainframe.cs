@@ -149,8 +149,8 @@ public class C_Mainframe : MonoBehaviour
     public float MAXSCALE = 90.0F;
     public float minPinchSpeed = 5.0F;
     public float varianceInDistances = 5.0F;
-    private Vector2 prevDist = new Vector2(0, 0);
-    private Vector2 curDist = new Vector2(0, 0);
+    private Vector2 prevDist = Vector2.zero;
+    private Vector2 curDist = Vector2.zero;
     #endregion
     #region Other Methods
     /// <summary>
@@ -1396,8 +1396,7 @@ public class C_Mainframe : MonoBehaviour
     }
     private void Awake()
     {
-        // -1 is the never-sleep value, so the screen stays on during play.
-        Screen.sleepTimeout = -1;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         Screen.autorotateToLandscapeLeft = true;
         Screen.autorotateToLandscapeRight = true;
         Screen.autorotateToPortrait = false;

@@ -14,7 +14,7 @@ public class C_MeshButton
     public bool OrientierungRechts = false;
     public bool OrientierungUnten = false;
     public bool ScreenAdaption = false;
-    public Vector2 ButtonPosition = new Vector2 (0, 0);
+    public Vector2 ButtonPosition = Vector2.zero;
     public Vector2 RealButtonPosition;
     private Vector3 LookDirection = new Vector3(0, 180, 0);
     private Vector3 CreateButtonPosition;

@@ -220,7 +220,7 @@ public class C_TowerAttribute : MonoBehaviour {
         }
         Emitter = GetComponentInChildren<ShootingEmitter>();
         
-        AmmoParticles.transform.localPosition = new Vector3(0, 0, 0);
+        AmmoParticles.transform.localPosition = Vector3.zero;
         if (Ammobar != null)
         {
             Ammobar.eulerAngles = new Vector3(135, 180, 0);
@@ -315,14 +315,14 @@ public class C_TowerAttribute : MonoBehaviour {
                         // while empty smoke keeps going until ReloadTower.
                         if (Ammo / BaseAmmo <= 0.1f && !Empty)
                         {
-                            AmmoParticles.transform.localPosition = new Vector3(0, 0, 0);
+                            AmmoParticles.transform.localPosition = Vector3.zero;
                             AmmoParticles.GetComponent<ParticleAnimator>().colorAnimation = Mainframe.ColorsSmokeEmpty;
                             AmmoParticles.particleEmitter.emit = true;
                             Empty = true;
                         }
                         else if (Ammo / BaseAmmo <= 0.5f && !Half)
                         {
-                            AmmoParticles.transform.localPosition = new Vector3(0, 0, 0);
+                            AmmoParticles.transform.localPosition = Vector3.zero;
                             AmmoParticles.GetComponent<ParticleAnimator>().colorAnimation = Mainframe.ColorsSmokeHalf;
                             NextAmmoParticle = Time.time + AmmoParticleTime;
                             AmmoParticles.particleEmitter.emit = true;
@@ -391,7 +391,7 @@ public class C_TowerAttribute : MonoBehaviour {
         }
         if (RangePlane && RangePlane.renderer.enabled == true)
         {
-            RangePlane.transform.RotateAroundLocal(new Vector3(0, 1, 0), 0.5f * Time.deltaTime);
+            RangePlane.transform.RotateAroundLocal(Vector3.up, 0.5f * Time.deltaTime);
 
         }
         if (ExternalReloadingsmoke && !ExternalReloadingsmoke.particleEmitter.emit && Time.time > ExternalReloadingsmokeDestructionTime)

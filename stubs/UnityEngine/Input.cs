@@ -67,6 +67,11 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; }
     }
 
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+
     public static class Time
     {
         // Game time: frame seconds scaled by timeScale.
