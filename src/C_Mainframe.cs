@@ -1340,7 +1340,7 @@ public class C_Mainframe : MonoBehaviour
             }
         }
     }
-    private void BildschrimAnpassung()
+    private void BildschirmAnpassung()
     {
         // Base size 26 at a screen height of 480 pixels, plus one unit for every 25 pixels above
         // that. A height of 580 gives 26 + 4 = 30, and 720 gives 35.6, which the next check caps
@@ -1409,7 +1409,7 @@ public class C_Mainframe : MonoBehaviour
         // Only missions fit the camera to the screen.
         if (Application.loadedLevel > 1)
         {
-            BildschrimAnpassung();
+            BildschirmAnpassung();
         }
         Init();
     }

@@ -196,7 +196,7 @@ public class Score_Manager
     /// <summary>
     /// Also drops the score list and locks every level. Upgrades are left as they are.
     /// </summary>
-    public void Initalize()
+    public void Initialize()
     {
         m_sName = string.Empty;
         m_iPunkte = 0;
