@@ -565,7 +565,6 @@ public class C_Mainframe : MonoBehaviour
                                                                                             NewSupport.GetComponent<WaypointFollower>().Initialize();
                                                                                         }
                                                                                         Supportrouter.endNode = null;
-                                                                                        Smoke = null;
                                                                                         Supporters.Add(NewSupport.GetComponent<WaypointFollower>());
                                                                                         Geld = Geld - ReloadCost;
                                                                                         ActivSupports++;
@@ -867,7 +866,7 @@ public class C_Mainframe : MonoBehaviour
             // through.
             NewTower.GetComponent<C_TowerAttribute>().UsedTile = SelectionObject;
             NewTower.transform.parent = TileToBuildOn.transform;
-            NewTower.GetComponent<C_TowerAttribute>().Initialize(this.gameObject.GetComponent<C_Mainframe>());
+            NewTower.GetComponent<C_TowerAttribute>().Initialize(this);
             SelectionObject.GetComponent<C_TowerSpace>().UsedByTower = NewTower;
             Geld = Geld - TowerToCreate.GetComponent<C_TowerAttribute>().Preis;
             BuiltTowers.Add(NewTower.GetComponent<C_TowerAttribute>());
@@ -920,7 +919,7 @@ public class C_Mainframe : MonoBehaviour
             GameObject NewUpgradedTower = (GameObject)Instantiate(SelectionObject.GetComponent<C_TowerAttribute>().Upgrades[TowerUpgrade], SelectionObject.transform.position, SelectionObject.transform.rotation);
             NewUpgradedTower.GetComponent<C_TowerAttribute>().UsedTile = SelectionObject.GetComponent<C_TowerAttribute>().UsedTile;
             NewUpgradedTower.transform.parent = SelectionObject.transform.parent;
-            NewUpgradedTower.GetComponent<C_TowerAttribute>().Initialize(this.gameObject.GetComponent<C_Mainframe>());
+            NewUpgradedTower.GetComponent<C_TowerAttribute>().Initialize(this);
             NewUpgradedTower.GetComponent<C_TowerAttribute>().UsedTile.GetComponent<C_TowerSpace>().UsedByTower = NewUpgradedTower;
             Geld = Geld - NewUpgradedTower.GetComponent<C_TowerAttribute>().Preis;
             // Marks the new tower as upgraded, so selecting it opens menu 8 instead of the upgrade
@@ -1768,11 +1767,10 @@ public class C_Mainframe : MonoBehaviour
                 Waver = new GameObject();
                 Waver.name = "feindliche Welle " + WaveCounter;
                 WaveHolder = Waver.AddComponent<C_WaveHolder>();
-                WaveHolder.GetComponent<C_WaveHolder>().WaveNumber = WaveCounter;
+                WaveHolder.WaveNumber = WaveCounter;
                 Holders.Add(WaveHolder);
                 Waver.tag = "WaveHolder";
                 Debug.Log("Neue Welle");
-                LaufArray = null;
                 // WaveCounter is raised here, before any unit spawns. The spawner therefore uses
                 // WaveCounter - 1 as the number of the wave it is filling.
                 WaveCounter++;
@@ -1874,7 +1872,6 @@ public class C_Mainframe : MonoBehaviour
                         Waver = null;
                     }
                 }
-                Unit = null;
             }
         }
     }
@@ -2375,7 +2372,7 @@ public class C_Mainframe : MonoBehaviour
                 Transform Position = V1LaunchPositions[UnityEngine.Random.Range(0, V1LaunchPositions.Length)];
                 // Missiles start 10 units above the chosen launch point.
                 GameObject NewV1 = (GameObject)Instantiate(V1, new Vector3(Position.position.x, Position.position.y + 10, Position.position.z), Quaternion.identity);
-                NewV1.GetComponent<V1Attribute>().Mainframe = this.gameObject.GetComponent<C_Mainframe>();
+                NewV1.GetComponent<V1Attribute>().Mainframe = this;
                 NewV1.GetComponent<V1Attribute>().SetTarget();
                 ActivV1.Add(NewV1.GetComponent<V1Attribute>());
                 this.audio.clip = V1Alert;

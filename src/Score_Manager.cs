@@ -117,11 +117,9 @@ public class Score_Manager
     /// </summary>
     public void Load()
     {
-            ScoreContainer TempContainer = new ScoreContainer();
-
             if (File.Exists(Path.Combine(Application.persistentDataPath, "Highscore.xml")))
             {
-                TempContainer = ScoreContainer.Instanz.Load(Path.Combine(Application.persistentDataPath, "Highscore.xml"));
+                ScoreContainer TempContainer = ScoreContainer.Instanz.Load(Path.Combine(Application.persistentDataPath, "Highscore.xml"));
                 m_alScoreListe.Clear();
                 
                 for (int i = 0; i < TempContainer.ScoreList.Length; i++)
@@ -129,7 +127,6 @@ public class Score_Manager
                     m_alScoreListe.Add(TempContainer.ScoreList[i]);
                 }
                 SortScoreList();
-                TempContainer = null;
             }
     }
 
@@ -154,7 +151,6 @@ public class Score_Manager
             Stage1Upgrades = SetupCont.Stage1Upgrade;
             Stage2Upgrades = SetupCont.Stage2Upgrade;
             Stage3Upgrades = SetupCont.Stage3Upgrade;
-            SetupCont = null;
         }
     }
 
