@@ -6,7 +6,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>The title menu (level 1), jobs 1 to 9, played through the player.</summary>
+/// <summary>The title menu (level 1), played through the player.</summary>
 public class MenuTests
 {
     static string Line(string screen, string name)

@@ -5,12 +5,12 @@ using System.IO;
 using Xunit;
 
 /// <summary>
-/// Jobs 10-23 of JOBS.md, each played as a player would on the mission layout of player/Scenes.cs.
+/// The mission jobs, each played as a player would on the mission layout of player/Scenes.cs.
 /// </summary>
 public class MissionTests
 {
     [Fact]
-    public void Job10_SetupShowsTheHudComputesTheRoutesAndUnlocksSavedUpgrades()
+    public void SetupShowsTheHudComputesTheRoutesAndUnlocksSavedUpgrades()
     {
         using (Play play = new Play(folder => Moves.SaveSetup(folder, new bool[10], new bool[] { false, true, false }, new bool[3], new bool[3])))
         {
@@ -48,7 +48,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job11_WavesSpawnOneByOneAfterTenSecondsWalkTheRouteAndGrow()
+    public void WavesSpawnOneByOneAfterTenSecondsWalkTheRouteAndGrow()
     {
         using (Play play = new Play())
         {
@@ -74,7 +74,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job12_LeakedUnitsCostLivesAndTheLivesTextPulsesRedUnderSix()
+    public void LeakedUnitsCostLivesAndTheLivesTextPulsesRedUnderSix()
     {
         using (Play play = new Play())
         {
@@ -99,7 +99,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job13_ATileOpensTheBuildMenuAfterTheDelayAndBuildsWhatIsPaidFor()
+    public void ATileOpensTheBuildMenuAfterTheDelayAndBuildsWhatIsPaidFor()
     {
         using (Play play = new Play())
         {
@@ -132,7 +132,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job14_ATowerKillsAWaveForMoneyAndPointsSpendingAmmo()
+    public void ATowerKillsAWaveForMoneyAndPointsSpendingAmmo()
     {
         using (Play play = new Play())
         {
@@ -153,7 +153,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job15_SellingGivesHalfThePriceBackAndFreesTheTile()
+    public void SellingGivesHalfThePriceBackAndFreesTheTile()
     {
         using (Play play = new Play())
         {
@@ -170,7 +170,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job16_AnUnlockedUpgradeReplacesTheTowerWhichThenOpensMenu8()
+    public void AnUnlockedUpgradeReplacesTheTowerWhichThenOpensMenu8()
     {
         using (Play play = new Play(folder => Moves.SaveSetup(folder, new bool[10], new bool[] { true, false, false }, new bool[3], new bool[3])))
         {
@@ -197,7 +197,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job17_ReloadSendsACarrierThatRefillsTheAmmoAndIsNotSentTwice()
+    public void ReloadSendsACarrierThatRefillsTheAmmoAndIsNotSentTwice()
     {
         using (Play play = new Play())
         {
@@ -222,7 +222,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job18_DragPansPinchZoomsAndTheHudStaysAtTheTop()
+    public void DragPansPinchZoomsAndTheHudStaysAtTheTop()
     {
         using (Play play = new Play())
         {
@@ -253,7 +253,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job19_EscapePausesAndBackRestartOrMainMenueGoOn()
+    public void EscapePausesAndBackRestartOrMainMenueGoOn()
     {
         using (Play play = new Play())
         {
@@ -288,7 +288,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job20_DefendingAllSixWavesWinsMission1()
+    public void DefendingAllSixWavesWinsMission1()
     {
         using (Play play = new Play())
         {
@@ -309,7 +309,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job21_LosingAllLivesPausesShowsGameOverAndAddsTheMoney()
+    public void LosingAllLivesPausesShowsGameOverAndAddsTheMoney()
     {
         using (Play play = new Play())
         {
@@ -326,7 +326,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job22_TheTypedNameIsSavedWithThePointsAndTheMenuReturns()
+    public void TheTypedNameIsSavedWithThePointsAndTheMenuReturns()
     {
         using (Play play = new Play())
         {
@@ -353,7 +353,7 @@ public class MissionTests
     }
 
     [Fact]
-    public void Job23_AV1FromMission7DestroysATowerForAHundredPoints()
+    public void AV1FromMission7DestroysATowerForAHundredPoints()
     {
         bool[] levels = new bool[10];
         levels[5] = true;
